@@ -1,0 +1,13 @@
+# Sourced by ./start and ./test: what stands in for Windows here (the driver's registry values,
+# the native kernel32, urlmon and user32 calls) and the stand-in Nortetia server on 127.0.0.1:8087,
+# started when nothing listens there yet.
+stubs=$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)
+export MONO_IOMAP=all
+export MONO_REGISTRY_PATH="$stubs/registry"
+export LD_LIBRARY_PATH="$stubs/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
+export NORTETIA_UPLOADS="${NORTETIA_UPLOADS:-/tmp/nortetia-uploads}"
+if ! (exec 3<>/dev/tcp/127.0.0.1/8087) 2>/dev/null; then
+  python3 "$stubs/nortetia_server.py" --accounts "$stubs/accounts.json" --uploads "$NORTETIA_UPLOADS" \
+    --appcast "$stubs/appcast.xml" &
+  sleep 1
+fi
