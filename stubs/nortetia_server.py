@@ -4,7 +4,8 @@
 POST /api/auth    header "Authorization: api_key KEY", form fields email and password:
                   200 {"user":{"id":N}} for a known account, else 401 with a "Status: 401" header.
 POST /api/upload  multipart form with api_key, user_id and file: keeps the file, byte for byte,
-                  under its (URL-decoded) name in the uploads folder and answers
+                  under its (URL-decoded) name, in a new folder of its own in the uploads folder
+                  (a document name may come again), and answers
                   {"document":{"name":...,"size":...}}; a bad key or user gets 401 likewise.
 GET  /appcast.xml the appcast file given on the command line.
 The key and accounts come from a JSON file: {"apiKey": "...", "accounts": [{"email", "password", "id"}]}.
@@ -13,6 +14,7 @@ import argparse
 import json
 import os
 import re
+import uuid
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, unquote_plus
 
@@ -71,7 +73,9 @@ class Handler(BaseHTTPRequestHandler):
             if key != config["apiKey"] or user not in [str(a["id"]) for a in config["accounts"]]:
                 return self.answer(401)
             filename, content = parts["file"]
-            with open(os.path.join(self.server.args.uploads, os.path.basename(filename)), "wb") as f:
+            folder = os.path.join(self.server.args.uploads, uuid.uuid4().hex)
+            os.makedirs(folder)
+            with open(os.path.join(folder, os.path.basename(filename)), "wb") as f:
                 f.write(content)
             return self.answer(200, {"document": {"name": filename, "size": len(content)}})
         self.send_error(404)
