@@ -21,7 +21,7 @@ namespace TorraNia
 
         static bool IsNortetiaServiceRunning()
         {
-            return Process.GetProcessesByName("TorraNia").Length != 0;
+            return Process.GetProcessesByName("TorraNia").Length > 1;
         }
 
         public void Upload(String filename)
