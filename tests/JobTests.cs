@@ -77,9 +77,9 @@ namespace TorraNia.Tests
         }
 
         /// <summary>Writes a print ticket naming two PDFs and an EMF, as the driver does.</summary>
-        private string[] PrintTicket()
+        private string[] PrintTicket(string folder = null)
         {
-            string[] files = new[] { "page0.pdf", "page1.pdf", "page0.emf", "ticket.ini" }.Select(f => Path.Combine(dir, f)).ToArray();
+            string[] files = new[] { "page0.pdf", "page1.pdf", "page0.emf", "ticket.ini" }.Select(f => Path.Combine(folder ?? dir, f)).ToArray();
             File.WriteAllText(files[0], "%PDF-1.4 first " + document);
             File.WriteAllText(files[1], "%PDF-1.4 second " + document);
             File.WriteAllText(files[2], "EMF");
@@ -128,18 +128,21 @@ namespace TorraNia.Tests
             Assert.Equal("Login", login.Text);
         }
 
-        [Fact]
-        public void PrintTicketUploadsEveryPdfAndDeletesTemporaryFiles()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(230)] // temporary paths longer than 255 characters
+        public void PrintTicketUploadsEveryPdfAndDeletesTemporaryFiles(int folderNameLength)
         {
             StartSignedIn();
-            string[] files = PrintTicket();
+            string folder = Directory.CreateDirectory(Path.Combine(dir, new string('p', folderNameLength))).FullName;
+            string[] files = PrintTicket(folder);
 
             string[] pdfs = { File.ReadAllText(files[0]), File.ReadAllText(files[1]) };
 
             SendCopyData(driver.MsgPdfCreated, files[3]);
 
             Assert.Equal(pdfs, Uploaded(document + ".pdf"));
-            Assert.Empty(Directory.GetFiles(dir));
+            Assert.Empty(Directory.GetFiles(folder));
         }
 
         [Fact]
