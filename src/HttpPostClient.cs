@@ -46,7 +46,7 @@ namespace TorraNia
             _Request.Method = "POST";
             _Request.KeepAlive = true;
 
-            _Writer = new StreamWriter(_Request.GetRequestStream(), Encoding.UTF8);
+            _Writer = new StreamWriter(new MemoryStream(), Encoding.UTF8);
             _Writer.WriteLine();
         }
 
@@ -110,6 +110,10 @@ namespace TorraNia
                 _Writer.WriteLine("--" + _Boundary + "--");
 
                 _Writer.Flush();
+                using (Stream requestStream = _Request.GetRequestStream())
+                {
+                    ((MemoryStream)_Writer.BaseStream).WriteTo(requestStream);
+                }
                 _Writer.Close();
 
                 _Writer = null;
@@ -127,7 +131,7 @@ namespace TorraNia
         {
             byte[] buffer = new byte[MaxHeaderLength];
             int readLength;
-            using (FileStream fs = new FileStream(filePath, FileMode.Open))
+            using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 if (fs.Length >= MaxHeaderLength)
                     readLength = fs.Read(buffer, 0, MaxHeaderLength);

@@ -162,14 +162,17 @@ namespace TorraNia.Tests
             Assert.Empty(Directory.GetFiles(dir));
         }
 
-        [Fact]
-        public void FileFromFileManagerIsUploadedUnderItsName()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FileFromFileManagerIsUploadedUnderItsName(bool openInReader)
         {
             StartSignedIn();
             string file = Path.Combine(dir, document + ".txt");
             File.WriteAllText(file, "notes");
 
-            SendCopyData(driver.MsgFileUploadViaWinExplorer, file);
+            using (openInReader ? File.OpenRead(file) : null)
+                SendCopyData(driver.MsgFileUploadViaWinExplorer, file);
 
             Assert.Equal(new[] { "notes" }, Uploaded(document));
         }
