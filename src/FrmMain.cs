@@ -57,6 +57,7 @@ namespace TorraNia {
             {
                 MessageBox.Show(CommonResource.SettingsReadingFailed + exc.Message);
                 Application.Exit();
+                throw;
             }
 
             // set globally the user interface culture from the application settings

@@ -195,6 +195,24 @@ namespace TorraNia.Tests
         }
 
         [Fact]
+        public void ConfigWithoutRememberLoginKeyLeavesOptionOff()
+        {
+            string config = Path.Combine(dir, "TorraNia.exe.config");
+            File.WriteAllText(config, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("enableRememberLogin", "unknown"));
+            AppDomain domain = AppDomain.CreateDomain("config", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+
+            domain.DoCallBack(LoadSettings);
+
+            Assert.Equal(false, domain.GetData("EnableRememberLogin"));
+            AppDomain.Unload(domain);
+        }
+
+        private static void LoadSettings()
+        {
+            AppDomain.CurrentDomain.SetData("EnableRememberLogin", SettingsLoader.Load().ApplicationSettings.EnableRememberLogin);
+        }
+
+        [Fact]
         public void AuthenticatorAcceptsKnownAccountAndRefusesWrongPassword()
         {
             AppSettings settings = AppSettings.read();

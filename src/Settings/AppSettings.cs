@@ -31,8 +31,8 @@ namespace TorraNia.Settings
 
             string enableRememberLoginString = ConfigurationManager.AppSettings["enableRememberLogin"];
             // Case and surrounding spaces are ignored, so " True " turns the option on and any
-            // other text turns it off.
-            appSettings.EnableRememberLogin = enableRememberLoginString.ToLower().Trim() == "true";
+            // other text, or a missing key, turns it off.
+            appSettings.EnableRememberLogin = enableRememberLoginString != null && enableRememberLoginString.ToLower().Trim() == "true";
 
             return appSettings;
         }
