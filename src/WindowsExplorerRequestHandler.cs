@@ -42,6 +42,7 @@ namespace TorraNia
                 copyStruct.cbData = filename.Length * 2;
                 copyStruct.lpData = Marshal.StringToHGlobalUni(filename);
                 Win32.SendMessage(winHandle, Win32.WM_COPY_DATA, 0, ref copyStruct);
+                Marshal.FreeHGlobal(copyStruct.lpData);
             }
             catch (Exception exc)
             {

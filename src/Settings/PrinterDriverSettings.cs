@@ -31,6 +31,7 @@ namespace TorraNia.Settings
                     ClientPath = (string)settingsRegArea.GetValue("Client Application", ""),
                     InstallationDirectory = (string)settingsRegArea.GetValue("Installation Directory", ""),
                 };
+                settingsRegArea.Close();
                 return settings;
             }
             else
