@@ -54,9 +54,9 @@ namespace TorraNia.Auth
                 JavaScriptSerializer serializer = new JavaScriptSerializer();
                 // The response must look like {"user":{"id":...}}. A missing key or a different
                 // shape throws, and the id is turned into text whatever its JSON type.
-                Dictionary<string, object> object1 = (Dictionary<string, object>)serializer.DeserializeObject(response);
-                Dictionary<string, object> object2 = (Dictionary<string, object>)object1["user"];
-                userId = object2["id"].ToString();
+                Dictionary<string, object> answer = (Dictionary<string, object>)serializer.DeserializeObject(response);
+                Dictionary<string, object> user = (Dictionary<string, object>)answer["user"];
+                userId = user["id"].ToString();
                 stream.Close();
             }
 
