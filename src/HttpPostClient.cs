@@ -120,7 +120,7 @@ namespace TorraNia
             }
 
             using (StreamReader sr = new StreamReader(
-                ((HttpWebResponse)_Request.GetResponse()).GetResponseStream()))
+                _Request.GetResponse().GetResponseStream()))
             {
                 return sr.ReadToEnd();
             }

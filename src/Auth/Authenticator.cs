@@ -48,7 +48,7 @@ namespace TorraNia.Auth
             }
 
             string userId;
-            using (Stream stream = ((HttpWebResponse)request.GetResponse()).GetResponseStream())
+            using (Stream stream = request.GetResponse().GetResponseStream())
             {
                 string response = new StreamReader(stream).ReadToEnd();
                 JavaScriptSerializer serializer = new JavaScriptSerializer();

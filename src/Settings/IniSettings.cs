@@ -19,7 +19,7 @@ namespace TorraNia.Settings
         {
             // The buffer starts zero-filled, so whatever the call writes is followed by NUL
             // characters.
-            byte[] buffer = (byte[])Array.CreateInstance(typeof(byte), 1024);
+            byte[] buffer = new byte[1024];
             Win32.GetPrivateProfileStringW(appName, keyName, "", buffer, 512, inputIniFilePath);
             // The W variant writes UTF-16, so the bytes are decoded as Unicode.
             String data = new String(Encoding.Unicode.GetChars(buffer));
